@@ -19,6 +19,11 @@ namespace IXVEVO.Vision.HW.SetupDI
 		/// LogID. Log40 range = 17,000,000~17,999,999
 		/// </summary>
 		public static int Code { get { return 17000000; } }
+
+		/// <summary>
+		/// Log-file name of the shared SetupDIData logger, appended to the local application data folder.
+		/// </summary>
+		public static string Name { get { return System.IO.Path.DirectorySeparatorChar + "SetupDI.log.txt"; } }
 	}
   
 	/////////////////////////////////////////////////////////////////////////////

@@ -77,6 +77,32 @@ namespace IXVEVO.Vision.HW.SetupDI
         DeviceInterface    = 0x00000010,
     }
 
+    /// <summary>
+    /// SPDRP codes of the registry properties that SetupDeviceInfo reads, with the Windows SDK's
+    /// values.
+    /// </summary>
+    internal enum DeviceRegistryProperty : uint
+    {
+        DeviceDesc                  = 0x00000000,
+        HardwareId                  = 0x00000001,
+        CompatibleIds               = 0x00000002,
+        Service                     = 0x00000004,
+        Driver                      = 0x00000009,
+        Mfg                         = 0x0000000B,
+        FriendlyName                = 0x0000000C,
+        LocationInformation         = 0x0000000D,
+        PhysicalDeviceObjectName    = 0x0000000E,
+        UINumber                    = 0x00000010,
+        UpperFilters                = 0x00000011,
+        LowerFilters                = 0x00000012,
+        BusNumber                   = 0x00000015,
+        EnumeratorName              = 0x00000016,
+        SecuritySds                 = 0x00000018,
+        Address                     = 0x0000001C,
+        UINumberDescFormat          = 0x0000001D,
+        LocationPaths               = 0x00000023,
+    }
+
     internal enum
     DiFunction : uint
     {
@@ -286,6 +312,12 @@ namespace IXVEVO.Vision.HW.SetupDI
             SafeDeviceInfoSetHandle deviceInfoSet,
             Int32 memberIndex,
             out SetupDiDeviceInfo deviceInfoData
+        );
+
+        [return: MarshalAs(UnmanagedType.Bool)]
+        [DllImport(SetupDIConstants.setupapi, SetLastError = true)]
+        internal extern static bool SetupDiDestroyDeviceInfoList(
+            IntPtr deviceInfoSet
         );
 
         /// <summary>
