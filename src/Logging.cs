@@ -51,27 +51,29 @@ namespace IXVEVO.Vision.Utils.Logging
     {
         private readonly string tag;
         private readonly string path;
-        private readonly LogLvl level;
 
         /// <summary>
         /// Logger whose lines carry <paramref name="tag"/>.
         /// </summary>
         /// <param name="tag">Tag written on every line.</param>
-        /// <param name="path">Log file; its folder is created when missing.</param>
-        /// <param name="level">Lowest level written.</param>
+        /// <param name="path">Log file; its folder is created here when missing.</param>
+        /// <param name="level">Level of the logger; LogLvl holds Debug alone, so every entry is written.</param>
         public LoggerEngine(string tag, string path, LogLvl level = LogLvl.Debug)
         {
             this.tag = tag;
             this.path = path;
-            this.level = level;
+            // A bare file name, as when the application data folder is missing, needs no folder.
+            string folder = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(folder))
+                Directory.CreateDirectory(folder);
         }
 
         /// <summary>
         /// Logger whose lines carry the log code <paramref name="code"/> as their tag.
         /// </summary>
         /// <param name="code">Log code written on every line.</param>
-        /// <param name="path">Log file; its folder is created when missing.</param>
-        /// <param name="level">Lowest level written.</param>
+        /// <param name="path">Log file; its folder is created here when missing.</param>
+        /// <param name="level">Level of the logger; LogLvl holds Debug alone, so every entry is written.</param>
         public LoggerEngine(int code, string path, LogLvl level = LogLvl.Debug) : this(code.ToString(), path, level)
         {
         }
@@ -90,13 +92,6 @@ namespace IXVEVO.Vision.Utils.Logging
 
         private void Write(string dbg, int code, string message, LogLvl entryLevel)
         {
-            if (entryLevel < level)
-                return;
-
-            // A bare file name, as when the application data folder is missing, needs no folder.
-            string folder = Path.GetDirectoryName(path);
-            if (!string.IsNullOrEmpty(folder))
-                Directory.CreateDirectory(folder);
             File.AppendAllText(path, $"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {tag} {code} {dbg} {entryLevel} {message}{Environment.NewLine}");
         }
     }
