@@ -80,9 +80,7 @@ namespace IXVEVO.Vision.HW.SetupDI
 		/////////////////////////////////////////////////////////////////////////////
 		public static SetupDi DeviceClassesFromGuid(Guid guid)
 		{
-			// AllClasses is also set, so Windows ignores the GUID when it builds the set; the GUID
-			// still gets stored for Interfaces.
-			return new SetupDi(guid, null, SetupDiGetClassDevsFlags.Present | SetupDiGetClassDevsFlags.AllClasses);
+			return new SetupDi(guid, null, SetupDiGetClassDevsFlags.Present);
 		}
 
 		/////////////////////////////////////////////////////////////////////////////
@@ -127,9 +125,7 @@ namespace IXVEVO.Vision.HW.SetupDI
 		/////////////////////////////////////////////////////////////////////////////
 		public void Dispose()
 		{
-             // Calling Dispose twice throws NullReferenceException, because the handle is null
-             // after the first call.
-             SetupDiHandle.Dispose();
+             SetupDiHandle?.Dispose();
              SetupDiHandle = null;
 		}
 

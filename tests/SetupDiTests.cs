@@ -62,8 +62,7 @@ namespace SetupDI.Tests
         {
             using (SetupDi byClass = SetupDi.DeviceClassesFromGuid(new Guid("745A17A0-74D3-11D0-B6FE-00A0C90F57DA")))
             {
-                // AllClasses is set too, so the class GUID does not narrow the set.
-                Assert.Equal(5, byClass.Devices().Count);
+                Assert.Equal(new[] { Keyboard }, byClass.Devices().Select(d => d.DeviceID));
             }
             using (SetupDi anyInterface = SetupDi.AllInterfaceClasses())
             {
@@ -143,6 +142,7 @@ namespace SetupDI.Tests
         public void DevicesAfterDisposeThrows()
         {
             SetupDi setupDi = SetupDi.AllDeviceClasses();
+            setupDi.Dispose();
             setupDi.Dispose();
 
             Assert.Throws<SetupDiDisposedException>(() => setupDi.Devices());
