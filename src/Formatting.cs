@@ -20,13 +20,13 @@ namespace IXVEVO.Vision.HW.SetupDI
         public static string ReadStringFromIntPtr(nint address)
         {
             // The length and capacity fields sit at fixed offsets from the object's address.
-            int length = Marshal.ReadInt32(address + 24);
-            int capacity = Marshal.ReadInt32(address + 20);
+            int length = Marshal.ReadInt32(address + 20);
+            int capacity = Marshal.ReadInt32(address + 24);
 
             nint bytePtr = address + 4;
-            // When length exceeds 15, the characters are not stored at address + 4 itself but at
+            // When capacity exceeds 15, the characters are not stored at address + 4 itself but at
             // the 32-bit address held there.
-            if (length > 15)
+            if (capacity > 15)
             {
                 bytePtr = Marshal.ReadInt32(address + 4);
             }
@@ -34,7 +34,7 @@ namespace IXVEVO.Vision.HW.SetupDI
             StringBuilder sb = new();
             // Each byte becomes the char with the same code, so bytes 128 to 255 map to U+0080 to
             // U+00FF with no code page applied.
-            for (int i = 0; i < capacity; i++)
+            for (int i = 0; i < length; i++)
             {
                 char c = (char)Marshal.ReadByte(bytePtr, i);
                 sb.Append(c);

@@ -100,7 +100,7 @@ namespace IXVEVO.Vision.HW.SetupDI
             CopyChildrenYo(inComing);
 
             // This count is only the number of children copied, which can be less than the source
-            // count if the copy stopped early.
+            // count if a child could not be copied.
             logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString340(), Children.Count));
         }
@@ -164,25 +164,26 @@ namespace IXVEVO.Vision.HW.SetupDI
             // entries, from index 0 up to count - 1. With no children it leaves an empty list.
             Int32 childrenCnt = inComing.Children.Count;
             Int32 idxIn = 0;
-            try
+            // Children is assigned before any child is copied, so the count logged after this
+            // call is never taken from a null list, even when the catch below runs.
+            Children = new List<SDIDeviceItem>();
+            while (childrenCnt > 0)
             {
-                // Children is assigned before any child is copied, so the count logged after this
-                // call is never taken from a null list, even when the catch below runs.
-                Children = new List<SDIDeviceItem>();
-                while (childrenCnt > 0)
+                childrenCnt--;
+                try
                 {
-                    childrenCnt--;
                     // Each child goes through this same constructor, so the whole subtree is
                     // copied and logged depth first. A deep tree produces one log block per
                     // device.
                     Children.Add(new SDIDeviceItem(inComing.Children[idxIn]));
-                    idxIn++;
                 }
-            }
-            catch (Utils.Excptns.PropertyDoesNotExistException orders)
-            {
-                logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
-                     string.Format(StringTable.GetString341(), orders.Message));
+                catch (Utils.Excptns.PropertyDoesNotExistException orders)
+                {
+                    // Only this child is left out; its later siblings are still copied.
+                    logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+                         string.Format(StringTable.GetString341(), orders.Message));
+                }
+                idxIn++;
             }
         }
 

@@ -70,15 +70,15 @@ namespace IXVEVO.Vision.HW.SetupDI
             {
                 // Generic devices
                 { new System.Guid("{ACE0FC9D-64F6-4E12-B182-A6486BBE195C}"), "Unknown device" },
-                { new System.Guid("{4d36e978-e325-11ce-bfc1-08002be10318}"), "Display adapters" },
-                { new System.Guid("{4D36E96D-E325-11CE-BFC1-08002BE10318}"), "Computer" },
+                { new System.Guid("{4d36e968-e325-11ce-bfc1-08002be10318}"), "Display adapters" },
+                { new System.Guid("{4D36E966-E325-11CE-BFC1-08002BE10318}"), "Computer" },
                 { new System.Guid("{745a17a0-74d3-11d0-b6fe-00a0c90f57da}"), "HID" },
                 { new System.Guid("{36fc9e60-c465-11cf-8056-444553540000}"), "USB controllers" },
-                { new System.Guid("{4D36E967-E325-11CE-BFC1-08002BE10318}"), "Keyboard" },
+                { new System.Guid("{4D36E96B-E325-11CE-BFC1-08002BE10318}"), "Keyboard" },
                 { new System.Guid("{ca3e7ab9-b4c3-4ae6-8251-579ef933890f}"), "CAMERA" },      // look as a PnP serial device
                 { new System.Guid("{53172480-4791-11D2-9EE5-00A0C9C5EB86}"), "3D controllers" },
-                { new System.Guid("{4D36E96C-E325-11CE-BFC1-08002BE10318}"), "Batteries" },
-                { new System.Guid("{4D36E96E-E325-11CE-BFC1-08002BE10318}"), "Disk drives" },
+                { new System.Guid("{72631e54-78A4-11d0-bcf7-00aa00b7b32a}"), "Batteries" },
+                { new System.Guid("{4D36E967-E325-11CE-BFC1-08002BE10318}"), "Disk drives" },
 
                 // Standard device interface GUIDs
                 { new System.Guid("{25dbce51-6c8f-4a72-8a6d-b54c2b4fc835}"), "Graphics Adapter" },
@@ -92,7 +92,7 @@ namespace IXVEVO.Vision.HW.SetupDI
                 { new System.Guid("{53f5630d-b6bf-11d0-94f2-00a0c91efb8b}"), "Disk Device Interface" },
                 { new System.Guid("{50906cb8-ba12-11d1-bf5d-0000f805f530}"), "Primary Battery Power Device Interface" },
                 { new System.Guid("{97f76ef0-f883-11d0-af1f-0000f800845c}"), "Power Device Interface" },
-                { new System.Guid("{72631e54-78A4-11d0-bcf7-00aa00b7b32a}"), "Power Management Mouse Class" },
+                { new System.Guid("{4D36E96F-E325-11CE-BFC1-08002BE10318}"), "Power Management Mouse Class" },
                 { new System.Guid("{E84591AF-9B40-4f42-BCC4-E049F54C99C2}"), "WPD Device Interface (Sparse)" },
                 { new System.Guid("{6C7F7330-8CA8-4ae2-8DAD-E6A2EDE8E276}"), "WPD Bus Device Interface (Sparse)" },
                 { new System.Guid("{4CEA93C0-0201-11d1-948B-00C04FA32195}"), "IKECA" },
@@ -156,7 +156,7 @@ namespace IXVEVO.Vision.HW.SetupDI
                 // USB device based classes
                 { new System.Guid("{f72fe0d4-cbcb-407d-8814-9ed673d0dd6b}"), "USB" },
                 { new System.Guid("{b142695e-e3bd-4118-bc09-409624b9a9e6}"), "USB Serial 551" },
-                { new System.Guid("{4D36E96F-E325-11CE-BFC1-08002BE10318}"), "USB Parallel" },
+                { new System.Guid("{4d36e978-e325-11ce-bfc1-08002be10318}"), "USB Parallel" },
                 { new System.Guid("{ae18aa60-7f6a-11d4-97dd-00010229b959}"), "USB3Vision" },
                 { new System.Guid("{413101b2-ef2d-4b3c-85f5-e211774c48e0}"), "GeniCam" },
 

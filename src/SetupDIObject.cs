@@ -336,10 +336,11 @@ namespace IXVEVO.Vision.HW.SetupDI
 		    else // for 32 bit systems
 		        nativeDetailData.size = (4 + Marshal.SystemDefaultCharSize);
 		        
-		    // This unmanaged copy is never passed on or freed; the native call receives deviceInfo
-		    // by ref.
+		    // This unmanaged copy is never passed on, so it is freed at once; the native call
+		    // receives deviceInfo by ref.
 		    IntPtr infoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(SetupDiDeviceInfo)));
 		    Marshal.StructureToPtr(deviceInfo, infoPtr, false);
+		    Marshal.FreeHGlobal(infoPtr);
 		    
 		    // 511 is passed as the buffer size in bytes, while the marshalled struct holds 260
 		    // UTF-16 chars after the header.
@@ -405,9 +406,9 @@ namespace IXVEVO.Vision.HW.SetupDI
             uint DataType;
             uint RequiredSize;
 
-            // The property goes into a 4-byte uint while the stated size is 2048. Values wider
-            // than a DWORD fail, or can write past buf.
-            if (!DLLImports.SetupDiGetDeviceRegistryProperty(SetupDiHandle, ref devInfo, (uint)type, out DataType, out buf, 2048, out RequiredSize))
+            // The property goes into a 4-byte uint and its size is stated as such, so values
+            // wider than a DWORD fail.
+            if (!DLLImports.SetupDiGetDeviceRegistryProperty(SetupDiHandle, ref devInfo, (uint)type, out DataType, out buf, sizeof(uint), out RequiredSize))
             {
                 // Failure is reported as 0, which callers cannot tell apart from a real value of
                 // 0.
@@ -431,8 +432,7 @@ namespace IXVEVO.Vision.HW.SetupDI
 		    IntPtr deviceId = Marshal.AllocHGlobal(len * Marshal.SystemDefaultCharSize);
             if (DLLImports.CM_Get_Device_ID(devicesInst, deviceId, len, 0) != 0)
             {
-                // If CM_Get_Device_ID fails, the method throws before FreeHGlobal runs, so that
-                // buffer is not freed.
+                Marshal.FreeHGlobal(deviceId);
                 throw new DeviceNotFoundException(devicesInst.ToString());
             }
             string instanceId = Marshal.PtrToStringAuto(deviceId);

@@ -67,6 +67,12 @@ namespace SetupDI.Tests
         public void DeviceClassesNamesAClassGuid()
         {
             Assert.Equal("HID", SetupDIConstants.DeviceClasses[new Guid("745A17A0-74D3-11D0-B6FE-00A0C90F57DA")]);
+            Assert.Equal("Batteries", SetupDIConstants.DeviceClasses[new Guid("72631E54-78A4-11D0-BCF7-00AA00B7B32A")]);
+            foreach (var (setupClass, name) in new[] { ("4D36E966", "Computer"), ("4D36E967", "Disk drives"), ("4D36E968", "Display adapters"),
+                ("4D36E96B", "Keyboard"), ("4D36E96F", "Power Management Mouse Class"), ("4D36E978", "USB Parallel") })
+            {
+                Assert.Equal(name, SetupDIConstants.DeviceClasses[new Guid(setupClass + "-E325-11CE-BFC1-08002BE10318")]);
+            }
         }
     }
 }
