@@ -29,79 +29,79 @@ namespace IXVEVO.Vision.HW.SetupDI
         {
             // All entries use the SetupDI code plus 5. DevInst and DeviceID go through Dbg2 and
             // every other value through Dbg3, so the two levels show different amounts of detail.
-            logOut.Dbg2((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg2(RtnCSetupDI.Code + 5,
                 StringTable.GetString318());
             DevInst = inComing.DevInst;
-            logOut.Dbg2((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg2(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString319(), DevInst));
             DeviceID = inComing.DeviceID;
-            logOut.Dbg2((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg2(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString320(), DeviceID));
             DeviceDescription = inComing.DeviceDescription;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString321(), DeviceDescription));
             Address = inComing.Address;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString322(), Address));
             ClassGuid = inComing.ClassGuid;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString323(), ClassGuid));
             DriverKey = inComing.DriverKey;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString324(), DriverKey));
             EnumeratorName = inComing.EnumeratorName;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString325(), EnumeratorName));
             FriendlyName = inComing.FriendlyName;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString326(), FriendlyName));
             LocationInformation = inComing.LocationInformation;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString327(), LocationInformation));
             DeviceManufacturer = inComing.DeviceManufacturer;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString328(), DeviceManufacturer));
             PhysicalDeviceObjectName = inComing.PhysicalDeviceObjectName;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString329(),PhysicalDeviceObjectName));
             SecurityDescriptor = inComing.SecurityDescriptor;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString330(), SecurityDescriptor));
             Service = inComing.Service;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString331(), Service));
             UINumberDescriptionFormat = inComing.UINumberDescriptionFormat;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString332(), UINumberDescriptionFormat));
             CompatibleIDs = inComing.CompatibleIDs;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString333(), CompatibleIDs));
             HardwareID = inComing.HardwareID;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString334(), HardwareID));
             LocationPaths = inComing.LocationPaths;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString335(), LocationPaths));
             LowerFilters = inComing.LowerFilters;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString336(), LowerFilters));
             UpperFilters = inComing.UpperFilters;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString337(), UpperFilters));
             BusNumber = inComing.BusNumber;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString338(), BusNumber));
             UINumber = inComing.UINumber;
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString339(), UINumber));
 
             // Children are copied only after every own property has been set and logged, so a
             // failure among the children never leaves this device's own values unset.
-            CopyChildrenYo(inComing);
+            CopyChildren(inComing);
 
             // This count is only the number of children copied, which can be less than the source
             // count if a child could not be copied.
-            logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
+            logOut.Dbg3(RtnCSetupDI.Code + 5,
                 string.Format(StringTable.GetString340(), Children.Count));
         }
 
@@ -146,19 +146,19 @@ namespace IXVEVO.Vision.HW.SetupDI
                 Children = new List<SDIDeviceItem>();
                 // The source's Children must not be null here. An item that was itself cloned from
                 // null has a null list and cannot be cloned again.
-                foreach (var yo in inComing.Children)
+                foreach (var child in inComing.Children)
                 {
-                    Children.Add(new SDIDeviceItem(yo));
+                    Children.Add(new SDIDeviceItem(child));
                 }
             }
         }
 
         /// <summary>
         /// (2.8.0.0.0)
-        /// Copies the children yo.
+        /// Copies the children.
         /// </summary>
         /// <param name="inComing">The in coming.</param>
-        private void CopyChildrenYo(SetupDeviceInfo inComing)
+        private void CopyChildren(SetupDeviceInfo inComing)
         {
             // The count is read once before the loop, so the loop copies exactly that many
             // entries, from index 0 up to count - 1. With no children it leaves an empty list.
@@ -177,11 +177,11 @@ namespace IXVEVO.Vision.HW.SetupDI
                     // device.
                     Children.Add(new SDIDeviceItem(inComing.Children[idxIn]));
                 }
-                catch (Utils.Excptns.PropertyDoesNotExistException orders)
+                catch (Utils.Excptns.PropertyDoesNotExistException ex)
                 {
                     // Only this child is left out; its later siblings are still copied.
-                    logOut.Dbg3((Int32)RtnCSetupDI.Code + 5,
-                         string.Format(StringTable.GetString341(), orders.Message));
+                    logOut.Dbg3(RtnCSetupDI.Code + 5,
+                         string.Format(StringTable.GetString341(), ex.Message));
                 }
                 idxIn++;
             }
