@@ -28,8 +28,8 @@ namespace IXVEVO.Vision.HW.SetupDI
         /// <summary>
         /// Only -1 counts as invalid, so a default (zero) value still reports IsValid as true.
         /// </summary>
-        public void Invalidate() { Value = new IntPtr(-1); }
-        public bool IsValid { get { return Value != new IntPtr(-1); } }
+        public void Invalidate() { Value = new IntPtr(SetupDIConstants.INVALID_HANDLE_VALUE); }
+        public bool IsValid { get { return Value != new IntPtr(SetupDIConstants.INVALID_HANDLE_VALUE); } }
     }
     /// <summary>
     /// Safe handle to Setup Device Info.
@@ -184,7 +184,7 @@ namespace IXVEVO.Vision.HW.SetupDI
         /// </summary>
         public void FillDeviceItemList()
         {
-            LogOut.Dbg3((int)RtnCSetupDI.Code + 5, "entering",LogLvl.Debug);
+            LogOut.Dbg3(RtnCSetupDI.Code + 5, "entering",LogLvl.Debug);
             int Count = deviceInfoList.Count;
             int index = 0;
             // Clearing first keeps repeated calls from adding duplicates. Items are then added in
@@ -196,7 +196,7 @@ namespace IXVEVO.Vision.HW.SetupDI
                 --Count;
                 item = new SDIDeviceItem(deviceInfoList[index]);
                 deviceItemList.Add(item);
-                LogOut.Dbg2((int)RtnCSetupDI.Code + 5, 
+                LogOut.Dbg2(RtnCSetupDI.Code + 5, 
                     string.Format("Device{0}created",item.DeviceID), LogLvl.Debug);
 
                 ++index;
