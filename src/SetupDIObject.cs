@@ -99,22 +99,22 @@ namespace IXVEVO.Vision.HW.SetupDI
 		/// Flags-only overload: the native call gets a null class GUID, a null enumerator and no
 		/// parent window.
 		/// </summary>
-		private SetupDi(SetupDiGetClassDevsFlags c)
+		private SetupDi(SetupDiGetClassDevsFlags flags)
 		{
 			LogOut.Dbg3(RtnCSetupDI.Code + 5, SetupDiLog.SetupDiLog20, 0);
-			SetupDiHandle = DLLImports.SetupDiGetClassDevs(IntPtr.Zero, null, IntPtr.Zero, c);
+			SetupDiHandle = DLLImports.SetupDiGetClassDevs(IntPtr.Zero, null, IntPtr.Zero, flags);
 		}
 
-		private SetupDi(Guid c, string d, SetupDiGetClassDevsFlags e)
+		private SetupDi(Guid classGuid, string enumerator, SetupDiGetClassDevsFlags flags)
 		{
              LogOut.Dbg3(RtnCSetupDI.Code + 5, SetupDiLog.SetupDiLog21, 0);
-             interfaceClassGuid = c;
+             interfaceClassGuid = classGuid;
              // The native call takes a pointer to the GUID, so it is copied to unmanaged memory
              // first. The memory is freed right after the call, so the native side must not keep
              // the pointer.
-             IntPtr guidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(c));
-             Marshal.StructureToPtr(c, guidPtr, false);
-             SetupDiHandle = DLLImports.SetupDiGetClassDevs(guidPtr, d, IntPtr.Zero, e);
+             IntPtr guidPtr = Marshal.AllocHGlobal(Marshal.SizeOf(classGuid));
+             Marshal.StructureToPtr(classGuid, guidPtr, false);
+             SetupDiHandle = DLLImports.SetupDiGetClassDevs(guidPtr, enumerator, IntPtr.Zero, flags);
              Marshal.FreeHGlobal(guidPtr);
 		}
 
@@ -223,8 +223,8 @@ namespace IXVEVO.Vision.HW.SetupDI
 		/// <returns>return matched device from the {SetupDeviceInfo} type list</returns>
 		public SetupDeviceInfo LocateDevice(string instanceID){
     LogOut.Dbg3(RtnCSetupDI.Code + 5, SetupDiLog.SetupDiLog24, 0);
-    // The device node handle is an int here, but the uint handles elsewhere are compared through a
-    // ulong cast. A handle with the high bit set turns into a different ulong and never matches.
+    // The device node handle is an int here, while DevInst is a uint. A handle with the high bit
+    // set reads as negative and never matches.
     int pdnDevInst = 0;
     // Use DLLImports CM_Locate_DevNodeA from cfgmgr32.dll to locate devices 
     // based on the device instance value specified with the DeviceInstance parameter
@@ -234,7 +234,7 @@ namespace IXVEVO.Vision.HW.SetupDI
         throw new DeviceNotFoundException(instanceID);
     }
     // Iterate through the devices based on the existing user-defined function Devices() output list and query them based on the pdnDevInst to find our match
-    return Devices().Where(d => (ulong)d.DevInst == (ulong)pdnDevInst).FirstOrDefault();
+    return Devices().Where(d => d.DevInst == pdnDevInst).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -344,9 +344,8 @@ namespace IXVEVO.Vision.HW.SetupDI
 		    
 		    // 511 is passed as the buffer size in bytes, while the marshalled struct holds 260
 		    // UTF-16 chars after the header.
-		    var bufferSize = SetupDIConstants.BUFFER_SIZE;
 		    UInt32 requiredSize = 0;
-		    if (DLLImports.SetupDiGetDeviceInterfaceDetail(SetupDiHandle, ref interfaceInfo, ref nativeDetailData, (uint)bufferSize, out requiredSize, ref deviceInfo))
+		    if (DLLImports.SetupDiGetDeviceInterfaceDetail(SetupDiHandle, ref interfaceInfo, ref nativeDetailData, SetupDIConstants.BUFFER_SIZE, out requiredSize, ref deviceInfo))
 		    {
 		        return nativeDetailData.devicePath;
 		    }
@@ -681,16 +680,12 @@ namespace IXVEVO.Vision.HW.SetupDI
             uint sib = devInst;
             int res = 0;
             List<uint> siblingID = new List<uint>();
-            int i = 0;
             // Starts from the node itself, so the node is excluded and only siblings after it are
             // collected.
             while (res == 0)
             {
-                {
-                    res = DLLImports.CM_Get_Sibling(out pdnDevInst, sib, 0);
-                }
+                res = DLLImports.CM_Get_Sibling(out pdnDevInst, sib, 0);
                 sib = pdnDevInst;
-                i++;
 
                 siblingID.Add(pdnDevInst);
             }
@@ -709,8 +704,6 @@ namespace IXVEVO.Vision.HW.SetupDI
             }
 
             return rlt;
-
-            
 		}
 	}
 }
