@@ -54,8 +54,7 @@ namespace IXVEVO.Vision.HW.SetupDI
         //https://docs.microsoft.com/en-us/windows/desktop/api/hidsdi/nf-hidsdi-hidd_getattributes
         public const int HIDP_STATUS_SUCCESS = 0x00110000;
         /// <summary>
-        /// 260 matches MAX_PATH and the SizeConst of the device path in
-        /// NativeDeviceInterfaceDetailData.
+        /// MAX_PATH, the SizeConst of the device path in NativeDeviceInterfaceDetailData.
         /// </summary>
         public const int DEVICE_PATH = 260;
 

@@ -198,7 +198,7 @@ namespace IXVEVO.Vision.HW.SetupDI
     internal struct NativeDeviceInterfaceDetailData
     {
         public int size;
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = SetupDIConstants.DEVICE_PATH)]
         public string devicePath;
     }
 
