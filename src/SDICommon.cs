@@ -31,34 +31,34 @@ namespace IXVEVO.Vision.HW.SetupDI
 
         public static string NTString(char[] buffer)
         {
-            int num = Array.IndexOf(buffer, '\0');
-            return new string(buffer, 0, (num < 0) ? buffer.Length : num);
+            int terminator = Array.IndexOf(buffer, '\0');
+            return new string(buffer, 0, (terminator < 0) ? buffer.Length : terminator);
         }
 
         public unsafe static void OverlappedOperation(nint ioHandle, nint eventHandle, int eventTimeout, nint closeEventHandle, bool overlapResult, NativeOverlapped* overlapped, out uint bytesTransferred)
         {
-            bool flag = false;
+            bool closeRequested = false;
             if (!overlapResult)
             {
                 // The error must be read before any other native call. Anything but
-                // ERROR_IO_PENDING (997) means the call failed outright.
-                if (Marshal.GetLastWin32Error() != 997)
+                // ERROR_IO_PENDING means the call failed outright.
+                if (Marshal.GetLastWin32Error() != SetupDIConstants.ERROR_IO_PENDING)
                 {
                     throw new IOException(StringTable.GetString347(), new Win32Exception());
                 }
-                nint* ptr = stackalloc nint[2];
-                *ptr = eventHandle;
-                ptr[1] = closeEventHandle;
+                nint* waitHandles = stackalloc nint[2];
+                *waitHandles = eventHandle;
+                waitHandles[1] = closeEventHandle;
                 // A negative timeout waits without limit.
                 uint dwMilliseconds = (uint)((eventTimeout < 0) ? (-1) : eventTimeout);
-                uint num = DLLImports.WaitForMultipleObjects(2u, (nint*)ptr, bWaitAll: false, dwMilliseconds);
+                uint waitResult = DLLImports.WaitForMultipleObjects(2u, waitHandles, bWaitAll: false, dwMilliseconds);
                 // Index 0 is I/O completion. A timeout or the close event at index 1 cancels the
                 // I/O.
-                if (num != 0)
+                if (waitResult != SetupDIConstants.WAIT_OBJECT_0)
                 {
-                    if (num == 1)
+                    if (waitResult == SetupDIConstants.WAIT_OBJECT_1)
                     {
-                        flag = true;
+                        closeRequested = true;
                     }
                     DLLImports.CancelIo(ioHandle);
                 }
@@ -68,16 +68,16 @@ namespace IXVEVO.Vision.HW.SetupDI
             if (!DLLImports.GetOverlappedResult(ioHandle, overlapped, out bytesTransferred, bWait: true))
             {
                 int lastWin32Error = Marshal.GetLastWin32Error();
-                // ERROR_HANDLE_EOF (38) is not an error here and reports zero bytes.
-                if (lastWin32Error != 38)
+                // ERROR_HANDLE_EOF is not an error here and reports zero bytes.
+                if (lastWin32Error != SetupDIConstants.ERROR_HANDLE_EOF)
                 {
-                    // The close event is checked before ERROR_OPERATION_ABORTED (995), so a
+                    // The close event is checked before ERROR_OPERATION_ABORTED, so a
                     // close-driven cancel reports IOException rather than a timeout.
-                    if (flag)
+                    if (closeRequested)
                     {
                         throw new IOException(StringTable.GetString348());
                     }
-                    if (lastWin32Error == 995)
+                    if (lastWin32Error == SetupDIConstants.ERROR_OPERATION_ABORTED)
                     {
                         throw new TimeoutException(StringTable.GetString349());
                     }
