@@ -336,12 +336,6 @@ namespace IXVEVO.Vision.HW.SetupDI
 		    else // for 32 bit systems
 		        nativeDetailData.size = (4 + Marshal.SystemDefaultCharSize);
 		        
-		    // This unmanaged copy is never passed on, so it is freed at once; the native call
-		    // receives deviceInfo by ref.
-		    IntPtr infoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(SetupDiDeviceInfo)));
-		    Marshal.StructureToPtr(deviceInfo, infoPtr, false);
-		    Marshal.FreeHGlobal(infoPtr);
-		    
 		    // 511 is passed as the buffer size in bytes, while the marshalled struct holds 260
 		    // UTF-16 chars after the header.
 		    UInt32 requiredSize = 0;
